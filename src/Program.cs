@@ -14,18 +14,19 @@ class Program
 		File.WriteAllText("updversion.ini", thisupdversion);
 		string version = File.ReadAllText("version.ini");
 		string updversion = File.ReadAllText("updversion.ini");
+		string server = Environment.GetEnvironmentVariable("MULTITERMINAL_UPDATE_SERVER") ?? "https://updates.example/MultiTerminalUpdater/main/";
 		WebClient web = new WebClient();
 		System.Console.Title = "Центр обновлений MultiPlayer";
 		Console.WriteLine("Завершение MultiTerminal...");
 		Process.Start("cmd.exe", "/C taskkill /im MultiTerminal.exe");
-        if (updversion != web.DownloadString("https://updates.example/MultiTerminalUpdater/main/updateversion.txt"))
+        if (updversion != web.DownloadString(server + "updateversion.txt"))
         {
 			Console.WriteLine("Ошибка, код 10, Старая версия обновлятора!");
 			Thread.Sleep(2000);
 			Environment.Exit(10);
         }
 		Console.Clear();
-		Console.WriteLine("Версия MultiTerminal на сервере: " + web.DownloadString("https://updates.example/MultiTerminalUpdater/main/version.txt"));
+		Console.WriteLine("Версия MultiTerminal на сервере: " + web.DownloadString(server + "version.txt"));
         Console.WriteLine("Ваша версия MultiTerminal: " + version);
         
 		Console.WriteLine("Добро пожаловать в Центр обновлений MultiPlayer!");
@@ -37,16 +38,16 @@ class Program
 			case "1":
 				{
 					Console.Clear();
-					if (web.DownloadString("https://updates.example/MultiTerminalUpdater/main/version.txt").Contains(version))
+					if (web.DownloadString(server + "version.txt").Contains(version))
 					{
 						Console.WriteLine("У вас уже установлены все последнии обновления!");
 					}
                     else
 					{
-						File.Move("MultiTerminal.exe", "MultiTerminal.exe.bak");
-						web.DownloadFile("https://updates.example/MultiTerminalUpdater/main/MultiTerminal.exe", "MultiTerminal.exe");
-						File.Move("version.ini", "version.ini.bak.old");
-						web.DownloadFile("https://updates.example/MultiTerminalUpdater/main/version.ini", "version.ini");
+						File.Move("MultiTerminal.exe", "MultiTerminal.exe.bak", true);
+						web.DownloadFile(server + "MultiTerminal.exe", "MultiTerminal.exe");
+						File.Move("version.ini", "version.ini.bak.old", true);
+						web.DownloadFile(server + "version.ini", "version.ini");
 						Console.WriteLine("Обновления установлены!");
 						Console.WriteLine("Нажмите любую кнопку для выхода...");
 						Console.ReadKey();
