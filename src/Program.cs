@@ -16,7 +16,7 @@ class Program
 		string updversion = File.ReadAllText("updversion.ini");
 		string server = Environment.GetEnvironmentVariable("MULTITERMINAL_UPDATE_SERVER") ?? "https://updates.example/MultiTerminalUpdater/main/";
 		WebClient web = new WebClient();
-		System.Console.Title = "Центр обновлений MultiPlayer";
+		Console.Title = "Центр обновлений MultiPlayer";
 		Console.WriteLine("Завершение MultiTerminal...");
 		Process.Start("cmd.exe", "/C taskkill /im MultiTerminal.exe");
         if (updversion != web.DownloadString(server + "updateversion.txt"))
